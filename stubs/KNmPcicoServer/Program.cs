@@ -7,15 +7,22 @@ using KNmPcicoBD.ServiceReference;
 
 namespace KNmPcicoServer
 {
-    class Program
+    public class Program
     {
         static void Main(string[] args)
         {
-            ServiceHost host = new ServiceHost(typeof(KNmPcicoService));
-            host.AddServiceEndpoint(typeof(IKNmPcicoWCF), new NetTcpBinding(SecurityMode.None), args[0]);
-            host.Open();
+            Open(args[0]);
             Console.WriteLine("Listening at " + args[0]);
             Thread.Sleep(Timeout.Infinite);
+        }
+
+        /// <summary>Opens KNmPcicoService at the address, one instance a session.</summary>
+        public static ServiceHost Open(string address)
+        {
+            ServiceHost host = new ServiceHost(typeof(KNmPcicoService));
+            host.AddServiceEndpoint(typeof(IKNmPcicoWCF), new NetTcpBinding(SecurityMode.None), address);
+            host.Open();
+            return host;
         }
     }
 }
