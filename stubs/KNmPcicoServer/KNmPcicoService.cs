@@ -19,7 +19,7 @@ namespace KNmPcicoServer
         readonly Dictionary<string, object> providerData = new Dictionary<string, object>();
 
         /// <summary>Shows a value as it was received: strings quoted, arrays in braces.</summary>
-        public static string Show(object value)
+        static string Show(object value)
         {
             if (value == null) return "null";
             if (value is string) return "\"" + value + "\"";

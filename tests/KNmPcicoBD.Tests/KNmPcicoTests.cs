@@ -76,7 +76,7 @@ namespace KNmPcicoBD.Tests
             Assert.Equal(2, pcico.Generic(new object[] { "funcion", 7 }, out dataOut));
             Assert.Equal(new object[] { "funcion", 7 }, dataOut);
         }
-    
+
         [Fact]
         public void BuscarFechaServidor_And_ActualizarSalidas_ReachServer()
         {
