@@ -87,14 +87,11 @@ namespace KNmPcicoBD
                 return returnObject == null ? DBNull.Value : returnObject;
 
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                // A timeout may occur after the server applied the updates. The replay sends the
-                // same Delta again.
-                InicializaServer();
-                Object returnObject = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return returnObject == null ? DBNull.Value : returnObject;
-
+                // A timeout may occur after the server applied the updates, so it is reported and
+                // the Delta is not sent again.
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -295,8 +292,9 @@ namespace KNmPcicoBD
         {
             g_valueA = valueA;
             g_valueB = valueB;
-            // The wrapper's Channel becomes the only channel used afterwards. Dispose closes or
-            // aborts it.
+            // The channel it replaces is aborted. The wrapper's Channel becomes the only channel
+            // used afterwards. Dispose closes or aborts it.
+            if (com != null) ((IClientChannel)com).Abort();
             com = new ServiceWrapper<IKNmPcicoWCF>(valueA , valueB).Channel;
         }
 
@@ -522,8 +520,8 @@ namespace KNmPcicoBD
         }
 
         /// <summary>
-        /// Retries once after reconnecting on both dropped sessions and timeouts. A timeout may
-        /// mean the statement already ran, so it can execute twice.
+        /// Retries once after reconnecting on a dropped session. A timeout may mean the statement
+        /// already ran, so it is reported and not retried.
         /// </summary>
         public int EjecutarSQL        (object pDataIN    , out object pDataOUT, out string pStError)
         {
@@ -549,14 +547,9 @@ namespace KNmPcicoBD
                 pDataOUT = pDataOUTS;
                return pos;
             }
-            catch (System.TimeoutException)
+            catch (System.TimeoutException e)
             {
-                InicializaServer();
-                object[] pDataInS = (object[])pDataIN;
-                object[] pDataOUTS;
-                int pos = com.EjecutarSQL(pDataInS, out pDataOUTS, out pStError);
-                pDataOUT = pDataOUTS;
-                return pos;
+                throw new COMException(e.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {

@@ -141,20 +141,35 @@ namespace KNmPcicoBD.Tests
         }
 
         [Fact]
-        public void DroppedSession_EjecutarSQLAndGetRecordsReconnectAndReplayLogin()
+        public void DroppedSession_GetRecordsReconnectsAndReplaysLogin()
         {
             int count;
             object parameters = DBNull.Value, ownerData = "owner";
             pcico.AsignaEmpresa(new object[] { "01" });
             pcico.AS_ApplyUpdates("clientes", "delta", 0, out count, ref ownerData);
             DropSession();
+            Assert.Null(pcico.AS_GetRecords("clientes", -1, out count, 0, "", ref parameters, ref ownerData));
+            Assert.Equal(0, count);
             Assert.Equal(1, pcico.EjecutarSQL(new object[] { "select 1" }, out dataOut, out error));
             Assert.Equal(new object[] { "select 1", "usuario", null }, dataOut);
+        }
+
+        /// <summary>
+        /// Under Mono a dropped session reaches the client as a TimeoutException, and a timeout
+        /// may come after the server did the work: the statement and the Delta are not sent again.
+        /// </summary>
+        [Fact]
+        public void Timeout_EjecutarSQLAndApplyUpdatesAreNotReplayed()
+        {
+            int count;
+            object ownerData = "owner";
             DropSession();
-            Assert.Equal(DBNull.Value, pcico.AS_ApplyUpdates("pedidos", "nuevo", 0, out count, ref ownerData));
+            Assert.Contains(Inactivity, Assert.Throws<COMException>(() => pcico.EjecutarSQL(new object[] { "insert 1" }, out dataOut, out error)).Message);
+            Login();
             DropSession();
-            Assert.Null(pcico.AS_GetRecords("pedidos", -1, out count, 0, "", ref parameters, ref ownerData));
-            Assert.Equal(0, count);
+            Assert.Contains(Inactivity, Assert.Throws<COMException>(() => pcico.AS_ApplyUpdates("pedidos", "nuevo", 0, out count, ref ownerData)).Message);
+            Assert.DoesNotContain("EjecutarSQL {\"insert 1\"}", serverLog.ToString());
+            Assert.DoesNotContain("AS_ApplyUpdates \"pedidos\"", serverLog.ToString());
         }
 
         [Fact]
