@@ -110,7 +110,7 @@ namespace KNmPcicoBD
             if (CommandText == null) CommandText = "";
             if (Params is DBNull) Params = "";
             object[] paramsS;
-            if (( Params is Object[] && !(Params is DBNull))) paramsS = (object[])Params;
+            if (Params is Object[]) paramsS = (object[])Params;
             else
             {
                 paramsS = new object[1];
@@ -472,8 +472,7 @@ namespace KNmPcicoBD
             try
             {
                 object[] pDataInS = (object[])pDataIN;
-                int pos = com.GenerarRMT(pDataInS);
-                return pos;
+                return com.GenerarRMT(pDataInS);
             }
             catch (System.ServiceModel.FaultException e)
             {
