@@ -27,9 +27,9 @@ namespace KNmPcicoBD
         /// <summary>
         /// Text used when a timeout or dropped session is reported instead of retried. It is
         /// appended straight after the exception type name, e.g. "System.TimeoutException" +
-        /// Message, with no separator in the AS_ methods and two spaces in the others.
+        /// InactivityMessage, with no separator in the AS_ methods and two spaces in the others.
         /// </summary>
-        private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
+        private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
         /// Last login input, kept so InicializaServer can replay the login after the session is
         /// lost.
@@ -91,7 +91,7 @@ namespace KNmPcicoBD
             {
                 // A timeout may occur after the server applied the updates, so it is reported and
                 // the Delta is not sent again.
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -175,7 +175,7 @@ namespace KNmPcicoBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -200,7 +200,7 @@ namespace KNmPcicoBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -225,7 +225,7 @@ namespace KNmPcicoBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -250,7 +250,7 @@ namespace KNmPcicoBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -278,7 +278,7 @@ namespace KNmPcicoBD
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -317,9 +317,9 @@ namespace KNmPcicoBD
                 // rethrown as COMException with the message only.
                 object[] pDataIN = (object[])p_data_in;
                 object[] pDataOUT;
-                int pos = com.ProgramLogin (pDataIN ,out pDataOUT,out p_txtError);
+                int result = com.ProgramLogin (pDataIN ,out pDataOUT,out p_txtError);
                 p_data_out = pDataOUT;
-                return pos ;
+                return result;
 
             }
             catch (System.ServiceModel.FaultException e)
@@ -363,9 +363,9 @@ namespace KNmPcicoBD
             try
             {
                 object[] pDataOUTS;
-                int pos = com.Generic(pDataInS, out pDataOUTS);
+                int result = com.Generic(pDataInS, out pDataOUTS);
                 pDataOUT = pDataOUTS;
-                return pos;
+                return result;
 
             }
             catch (System.ServiceModel.FaultException e)
@@ -374,11 +374,11 @@ namespace KNmPcicoBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + Message);
+                throw new COMException(e.GetType().FullName + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -401,11 +401,11 @@ namespace KNmPcicoBD
              }
              catch (System.ServiceModel.CommunicationException e)
              {
-                 throw new COMException(e.GetType().FullName + "  " + Message);
+                 throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
              }
              catch (System.TimeoutException e)
              {
-                 throw new COMException(e.GetType().FullName + "  " + Message);
+                 throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
              }
              catch (Exception ex)
              {
@@ -425,11 +425,11 @@ namespace KNmPcicoBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -455,11 +455,11 @@ namespace KNmPcicoBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -480,11 +480,11 @@ namespace KNmPcicoBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -506,11 +506,11 @@ namespace KNmPcicoBD
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
@@ -528,9 +528,9 @@ namespace KNmPcicoBD
             {
                 object[] pDataInS = (object[])pDataIN;
                 object[] pDataOUTS;
-                int pos = com.EjecutarSQL(pDataInS, out pDataOUTS, out pStError);
+                int result = com.EjecutarSQL(pDataInS, out pDataOUTS, out pStError);
                 pDataOUT = pDataOUTS;
-                    return pos;
+                    return result;
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -542,13 +542,13 @@ namespace KNmPcicoBD
                 // The input is cast again because locals from the try block are not in scope here.
                 object[] pDataInS = (object[])pDataIN;
                 object[] pDataOUTS;
-                int pos = com.EjecutarSQL(pDataInS, out pDataOUTS, out pStError);
+                int result = com.EjecutarSQL(pDataInS, out pDataOUTS, out pStError);
                 pDataOUT = pDataOUTS;
-               return pos;
+               return result;
             }
             catch (System.TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "  " + Message);
+                throw new COMException(e.GetType().FullName + "  " + InactivityMessage);
             }
             catch (Exception ex)
             {
