@@ -13,12 +13,12 @@ namespace ValreviaDiscovery
         /// </summary>
         public T Channel;
 
-        /// <param name="valueA">The server's net.tcp endpoint address</param>
-        /// <param name="valueB">The NetTcpBinding's SecurityMode, by name (None, Transport)</param>
-        public ServiceWrapper(string valueA, string valueB)
+        /// <param name="address">The server's net.tcp endpoint address</param>
+        /// <param name="securityMode">The NetTcpBinding's SecurityMode, by name (None, Transport)</param>
+        public ServiceWrapper(string address, string securityMode)
         {
-            NetTcpBinding binding = new NetTcpBinding((SecurityMode)Enum.Parse(typeof(SecurityMode), valueB));
-            Channel = new ChannelFactory<T>(binding, new EndpointAddress(valueA)).CreateChannel();
+            NetTcpBinding binding = new NetTcpBinding((SecurityMode)Enum.Parse(typeof(SecurityMode), securityMode));
+            Channel = new ChannelFactory<T>(binding, new EndpointAddress(address)).CreateChannel();
         }
     }
 }
