@@ -27,7 +27,8 @@ namespace KNmPcicoBD
         /// <summary>
         /// Text used when a timeout or dropped session is reported instead of retried. It is
         /// appended straight after the exception type name, e.g. "System.TimeoutException" +
-        /// InactivityMessage, with no separator in the AS_ methods and two spaces in the others.
+        /// InactivityMessage, with no separator in the AS_ methods and Generic and two spaces in
+        /// the others.
         /// </summary>
         private string InactivityMessage = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
         /// <summary>
